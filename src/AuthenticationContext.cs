@@ -1,0 +1,7 @@
+namespace Moonlit.AspNetCore.Core
+{
+    public class AuthenticationContext
+    {
+        public string LoginUrl { get; set; }
+    }
+}
