@@ -34,7 +34,7 @@ namespace Moonlit.AspNetCore.Core
                     return forwardeds.First();
                 }
 
-                return realip;
+                return realip ?? _httpContextAccessor.HttpContext.Connection.RemoteIpAddress?.ToString();
             }
         }
 

@@ -31,10 +31,11 @@ namespace Moonlit.AspNetCore.Core.Tests
         }
 
         [Fact]
-        public void IpAddressPrefersFirstForwardedThenRealIp()
+        public void IpAddressPrefersFirstForwardedThenRealIpThenConnection()
         {
             var context = new DefaultHttpContext();
-            Assert.Null(Accessor(context).IpAddress);
+            context.Connection.RemoteIpAddress = IPAddress.Parse("10.0.0.5");
+            Assert.Equal("10.0.0.5", Accessor(context).IpAddress);
             context.Request.Headers["X-Real-IP"] = "10.0.0.9";
             Assert.Equal("10.0.0.9", Accessor(context).IpAddress);
             context.Request.Headers["X-Forwarded-For"] = " 10.0.0.1 , 10.0.0.2";
