@@ -2,6 +2,7 @@
  * Routes a controller by the given template and, acting as a result filter on it, rewrites a 204
  * status after the result has run.
  */
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.Filters;
 
@@ -23,9 +24,9 @@ namespace Moonlit.AspNetCore.Core.WebApi
 
         public void OnResultExecuted(ResultExecutedContext context)
         {
-            if (context.HttpContext.Response.StatusCode == 204)
+            if (context.HttpContext.Response.StatusCode == StatusCodes.Status204NoContent)
             {
-                context.HttpContext.Response.StatusCode = 200;
+                context.HttpContext.Response.StatusCode = StatusCodes.Status200OK;
             }
         }
     }
